@@ -1,0 +1,18 @@
+/*
+ * Holds fixed direction vectors for the four axes and four diagonals; each diagonal has both
+ * components at ±1, so it has length √2 rather than 1.
+ */
+using UnityEngine;
+
+internal class CardinalDirection
+{
+    // Cardinal Directions
+    public static readonly Vector2 Up        = new Vector2(0, 1);
+    public static readonly Vector2 Down      = new Vector2(0, -1);
+    public static readonly Vector2 Right     = new Vector2(1, 0);
+    public static readonly Vector2 Left      = new Vector2(-1, 0);
+    public static readonly Vector2 UpRight   = new Vector2(1, 1);
+    public static readonly Vector2 UpLeft    = new Vector2(-1, 1);
+    public static readonly Vector2 DownRight = new Vector2(1, -1);
+    public static readonly Vector2 DownLeft  = new Vector2(-1, -1);
+}

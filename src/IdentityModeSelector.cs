@@ -1,0 +1,29 @@
+/*
+ * Button handlers that set the shared IdentityManager to authenticated or guest mode and then load
+ * nextSceneName. The mode is always initialized before the scene changes.
+ */
+using FenbeTec;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class IdentityModeSelector : MonoBehaviour
+{
+    public string nextSceneName;
+
+    public void OnAuthenticatedClick()
+    {
+        Singleton<IdentityManager>.Instance.InitializeAsAuthenticated();
+        LoadNextScene();
+    }
+
+    public void OnGuestClick()
+    {
+        Singleton<IdentityManager>.Instance.InitializeAsGuest();
+        LoadNextScene();
+    }
+    
+    private void LoadNextScene()
+    {
+        SceneManager.LoadScene(nextSceneName);
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Internal power-up kinds. None comes last, so the default zero value is Shield, not None.
+/// </summary>
+internal enum PowerUps
+{
+	Shield,
+	Sprint,
+	Magnet,
+	Whistle,
+	None
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Two screens. A default Screens value is Shop.
+/// </summary>
+public enum Screens
+{
+	Shop,
+	Character
+}
