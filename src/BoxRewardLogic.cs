@@ -38,7 +38,7 @@ public class BoxRewardLogic : MonoBehaviour {
 			//if is a classic type reward
 			if(rewards[i].rewardType == RewardType.classic){
 				//check if there is at least one runner that is classic and is locked (if we have 5 classic runners unlocked we won't get a chance to get a classic runner because there are no locked left) 
-				if(!GameLogic.instance.CheckIfThereAreLockedRunners(Category.classic)){
+				if(!GameLogic.instance.CheckIfThereAreLockedRunners(Category.classic, 1)){
 					//we don't add the reward in the reward bag
 					continue;
 				}
