@@ -76,7 +76,9 @@ namespace UnityEngine
 
         static object Value(object v, Dictionary<object, object> map)
         {
-            if (v == null || v is string || v is Delegate || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+            if (v is Delegate d)
+                return d.Target is Object target && map.TryGetValue(target, out var bound) ? Delegate.CreateDelegate(d.GetType(), bound, d.Method) : d;
+            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
             if (map.TryGetValue(v, out var done)) return done;
             Type type = v.GetType();

@@ -61,8 +61,9 @@ namespace UnityEngine
         public static void LoadSceneNow(int index)
         {
             pendingScene = null;
-            foreach (var go in all.Where(g => g.transform.parent == null && !g.kept && !g.isPrefab && !g.destroyed).ToList())
-                DestroyNow(go);
+            var unloaded = all.Where(g => g.transform.parent == null && !g.kept && !g.isPrefab && !g.destroyed).ToList();
+            foreach (var b in unloaded.SelectMany(g => g.GetComponentsInChildren<Behaviour>(true)).ToList()) Sleep(b, true);
+            foreach (var go in unloaded) DestroyNow(go);
             activeScene = index;
             int first = all.Count;
             suspended++;
@@ -220,6 +221,7 @@ namespace UnityEngine
             if (obj.destroyed) return;
             if (obj is GameObject go)
             {
+                foreach (var b in go.GetComponentsInChildren<Behaviour>(true).ToList()) Sleep(b, true);
                 foreach (var t in go.transform.Tree().Reverse().ToList())
                 {
                     foreach (var c in t.gameObject.components.ToList()) DestroyComponent(c);

@@ -7,7 +7,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         string id { get; }
-        string userName { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
@@ -22,14 +21,12 @@ namespace UnityEngine
         private class LocalUser : ILocalUser
         {
             public string id { get; private set; }
-            public string userName { get; private set; }
             public bool authenticated { get; private set; }
 
             public void Authenticate(Action<bool> callback)
             {
                 authenticated = Environment.GetEnvironmentVariable("UNITY_SOCIAL_OFFLINE") != "1";
                 id = authenticated ? "local-" + Environment.UserName : "";
-                userName = authenticated ? Environment.UserName : "";
                 callback(authenticated);
             }
         }
