@@ -277,9 +277,9 @@ public class GameLogic : MonoBehaviour
         IdentityManager.Instance.OnSwitchComplete -= OnSwitchCompleted;
         IdentityManager.Instance.OnSwitchFail -= OnSwitchFailed;
 
-        // The result is assigned even when null, but game data is only rebuilt and saved from a
-        // non-null result.
-        PlayerDataLogic.instance.playerData = (PlayerDataLogic.PlayerData) playerData;
+        // A null result (neither side has a saved game) keeps the current data; game data is only
+        // rebuilt and saved from a non-null result.
+        PlayerDataLogic.instance.playerData = (PlayerDataLogic.PlayerData) playerData ?? PlayerDataLogic.instance.playerData;
 
         if (playerData != null)
         {
