@@ -16,7 +16,7 @@ public static partial class Scenes
         float[] lanes = { 2, 0, -2 };
         var data = new SkeletonDataAsset
         {
-            name = "Runner",
+            name = "Race",
             animations =
             {
                 new Spine.Animation { Name = "run", Duration = 0.5f },
@@ -68,9 +68,9 @@ public static partial class Scenes
         {
             go.tag = "Obstacle";
             go.layer = 8;
-            Sphere(go, 0.3f, 0.3f);
+            Sphere(go, 0.2f, 0.2f);
             Build.Add<MoveObstacle>(go, new { collisionSound = Clip("hit"), explosionSound = Clip("explosion") });
-            Drawn("Graphic", go, 0.6f, 0.6f);
+            Drawn("Graphic", go, 0.5f, 0.4f);
         });
         Transform NewBiome(string name, Color particleColor, bool water) => Build.Prefab(name, go =>
         {
@@ -130,29 +130,24 @@ public static partial class Scenes
         Build.Add<Rigidbody>(player, new { useGravity = false });
         Build.Add<CapsuleCollider>(player, new { radius = 0.3f, height = 1.4f, center = new Vector3(0, 0.7f, 0) });
         Build.Add<PlayerMovement>(player, new { upLane = laneUp, middleLane = laneMiddle, downLane = laneDown, startPosition = 2, maxPosition = 3, laneSpeed = 5f, immuneTime = 1f, positionSpeed = 5f, timeToUpdatePosition = 10f });
-        Build.Add<PlayerJump>(player, new { verticalVelocity = 9f, horizontalVelocity = 0.5f, radius = 1f, layerMask = obstacles, jumpSound = Clip("jump") });
+        Build.Add<PlayerJump>(player, new { verticalVelocity = 7f, horizontalVelocity = 0.3f, radius = 1f, layerMask = obstacles, jumpSound = Clip("jump") });
         Build.Add<PlayerController>(player);
         Build.Add<FollowersPositions>(player, new { maxFollowers = 10 });
         Build.Add<KnockUpPlayer>(player, new { trajectory = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.6f, 4), new Keyframe(2, -6)), speed = 0.3f, rotationSpeed = 360f });
         Build.Add<PlayerSounds>(player);
-        var graphics = Build.Obj("Graphics", player);
-        Skel(graphics);
-        Build.Add<PlayerGraphics>(graphics, new { jumpCooldown = 1f, fadeGradient = fade });
         At("Root", player, 0, 1, 0).tag = "Root";
         Build.Add<Particles>(Build.Obj("Dust", player, typeof(ParticleSystem)), new { bullringColor = new Color(0.9f, 0.8f, 0.6f) });
         Build.Add<Shadow>(Drawn("Shadow", null, 1, 0.3f), new { target = player.transform });
 
+        // The herd runs in the three lanes behind one trigger.
         var bulls = At("Bulls", null, playerX - segment, 0, 0, typeof(RandomizeBulls));
+        bulls.tag = "Bull";
         Build.Add<Rigidbody>(bulls, new { isKinematic = true });
+        Build.Add<CapsuleCollider>(bulls, new { radius = 0.6f, height = 5.2f, direction = 2, isTrigger = true, center = new Vector3(0, 0.7f, 0) });
         Build.Add<BullMovement>(bulls, new { speed = 3f, gameOverSpeed = 0f, playerPosition = 3, bullSound = Clip("bull") });
+        Build.Add<BullGraphics>(bulls, new { knockSound = Clip("knock") });
         foreach (float z in lanes)
-        {
-            var bull = At("Bull", bulls, 0, 0, z);
-            bull.tag = "Bull";
-            Sphere(bull, 0.6f, 0.7f);
-            Skel(bull);
-            Build.Add<BullGraphics>(bull, new { knockSound = Clip("knock") });
-        }
+            Skel(At("Bull", bulls, 0, 0, z));
 
         var game = Build.Add<GameController>(Obj("GameController"), new
         {
@@ -168,7 +163,7 @@ public static partial class Scenes
 
         var hud = Build.Panel("HUD", canvas, true);
         var coinIcon = At("CoinIcon", hud, 1700, 1000, 0, typeof(Image), typeof(Animator));
-        var runnerCount = Build.Panel("RunnerCount", hud);
+        var runnerCount = Build.Panel("RunnerCount", canvas);
         runnerCount.transform.localPosition = new Vector3(150, 1000, 0);
         var pause = Btn("Pause", hud, menu.PauseGame);
         var slider = Build.Obj("PowerUpSlider", hud, typeof(Slider));
@@ -239,7 +234,7 @@ public static partial class Scenes
         });
 
         var tutorial = Build.Obj("Tutorial", canvas);
-        Build.Add<Tutorial>(tutorial, new { radius = 3f, obstacleLayer = obstacles, swipe = Build.Img("Swipe", tutorial).gameObject, touch = Build.Img("Touch", tutorial).gameObject, powerUpPanel, pauseButton = pause, waitTime = 1f });
+        Build.Add<Tutorial>(tutorial, new { radius = 1f, obstacleLayer = obstacles, swipe = Build.Img("Swipe", tutorial).gameObject, touch = Build.Img("Touch", tutorial).gameObject, powerUpPanel, pauseButton = pause, waitTime = 1f });
         tutorial.SetActive(false);
 
         var jump = Build.Btn("Jump", canvas);
@@ -255,7 +250,7 @@ public static partial class Scenes
         foreach (float z in lanes)
             Build.Add<Spawner>(At("Spawner", spawners, 10, 0, z), new
             {
-                minTimeBetweenSpawn = 0.4f, minObstacleSpawnTime = 2f, maxObstacleSpawnTime = 6f, maxObstacles = 9,
+                minTimeBetweenSpawn = 0.4f, minObstacleSpawnTime = 3f, maxObstacleSpawnTime = 8f, maxObstacles = 9,
                 runnerPrefab = runner, minRunnerSpawnTime = 4f, maxRunnerSpawnTime = 9f, maxRunners = 20,
                 coinPrefab = coin, minCoinSpawnTime = 0.6f, maxCoinSpawnTime = 2f, maxCoins = 20,
                 powerUpPrefab = new[] { shield, sprint, magnet, whistle, kulumutxu }, minPowerUpSpawnDistance = 150f, maxPowerUpSpawnDistance = 300f

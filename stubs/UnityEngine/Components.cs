@@ -150,6 +150,7 @@ namespace UnityEngine
         public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
         public string currentState = "";
         public float speed = 1;
+        public AnimatorUpdateMode updateMode;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         readonly List<string> triggers = new List<string>();
         float stateTime;
@@ -164,13 +165,14 @@ namespace UnityEngine
 
         internal void Step()
         {
+            if (updateMode == AnimatorUpdateMode.Normal && Time.deltaTime == 0) return;
             if (triggers.Count > 0)
             {
                 currentState = triggers[0];
                 triggers.RemoveAt(0);
                 stateTime = 0;
             }
-            else if (!stopped) stateTime += Time.deltaTime * speed;
+            else if (!stopped) stateTime += (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -179,6 +181,8 @@ namespace UnityEngine
             return new AnimatorStateInfo { state = currentState, length = length, normalizedTime = length > 0 ? stateTime / length : 1 };
         }
     }
+
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
     [Flags] public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
