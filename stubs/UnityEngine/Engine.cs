@@ -77,8 +77,10 @@ namespace UnityEngine
         /// <summary>Destroys every object, kept ones too, and starts the clocks and input again.</summary>
         public static void Reset()
         {
-            foreach (var go in all.Where(g => g.transform.parent == null && !g.destroyed).ToList())
-                DestroyNow(go);
+            // Again while objects' OnDisable made new ones (a Singleton's holder, say).
+            List<GameObject> live;
+            while ((live = all.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0)
+                foreach (var go in live) DestroyNow(go);
             all.Clear(); doomed.Clear(); invokes.Clear(); guiLabels.Clear();
             pendingScene = null; activeScene = -1; quitRequested = false;
             Time.Reset();
