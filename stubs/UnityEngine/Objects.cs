@@ -118,6 +118,8 @@ namespace UnityEngine
                 components[0] = rt;
                 return rt;
             }
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             Engine.ComponentAdded(c);
