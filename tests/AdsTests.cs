@@ -288,6 +288,48 @@ public class AdsTests : TestBase
     }
 
     [Fact]
+    public void TheAdsTestSceneInitialisesAndShowsEachSupportWithItsAvailabilityAndDelays()
+    {
+        Host.Start();
+        Host.Execute("scene PriledexAdsTest");
+        Assert.Null(Host.Find("BannerRow/ShowAdDebugPanel(Clone)"));
+
+        Host.Click("Initialize");
+        RunUntil(() => Host.Find("BannerRow/ShowAdDebugPanel(Clone)") != null, 1);
+        Engine.Run(1);
+        string screen = Host.Screen();
+        string Titles(string row) => string.Join(" ", Host.Find("Canvas/" + row).GetComponentsInChildren<UnityEngine.UI.Text>(false).Select(t => t.text));
+        Assert.Equal("Priledex Fyber", Titles("BannerRow"));
+        Assert.Equal("Fyber", Titles("VideoRow"));
+        Assert.Equal("Fyber", Titles("RewardedVideoRow"));
+        Assert.Equal("Priledex Fyber", Titles("InterstitialRow"));
+        Assert.Contains("Canvas/RewardedVideoRow/ShowAdDebugPanel(Clone)/AvailablePanel/Led: image - RGBA(0.000, 1.000, 0.000, 1.000)", screen);
+        Assert.Contains("Canvas/VideoRow/ShowAdDebugPanel(Clone)/AvailablePanel/Led: image - RGBA(1.000, 0.000, 0.000, 1.000)", screen);
+        Assert.Contains("Canvas/Interstitial/Body/DelayPanel/Seconds: \"" + (10 - Time.time).ToString("0.00") + "\"", screen);
+        Assert.Contains("Canvas/Video/Body/DelayPanel/Seconds: \"" + (20 - Time.time).ToString("0.00") + "\"", screen);
+
+        Host.Click("RewardedVideoRow/ShowAdDebugPanel(Clone)/ShowButton");
+        Engine.Run(0.5f);
+        Assert.Contains("Canvas/Response: \"Response : ", Host.Screen());
+        Assert.EndsWith(" Ad Completed.", Host.Find("Canvas/Response").GetComponent<UnityEngine.UI.Text>().text);
+        Host.Click("Canvas/Video/Header/ButtonPanel/ShowButton");
+        Assert.EndsWith(" Ad Failed: No video ad available", Host.Find("Canvas/Response").GetComponent<UnityEngine.UI.Text>().text);
+
+        Host.Click("BannerRow/ShowAdDebugPanel(Clone)/ShowButton");
+        Assert.NotNull(Host.Find("Main Camera/NativeBanner(Clone)"));
+        Host.Click("BannerRow/ShowAdDebugPanel(Clone)/HideButton");
+        Assert.Null(Host.Find("NativeBanner(Clone)"));
+
+        Host.Click("EnableAdsFree");
+        Assert.Contains("Canvas/AdsFreeLed: image - RGBA(0.000, 1.000, 0.000, 1.000)", Host.Screen());
+        Host.Click("DisableAdsFree");
+        Assert.Contains("Canvas/AdsFreeLed: image - RGBA(1.000, 0.000, 0.000, 1.000)", Host.Screen());
+        Host.Click("Back");
+        Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        AssertNoErrors();
+    }
+
+    [Fact]
     public void TheScenePanelOpensTheAdsAndIdentityTestsAndTheFyberSuite()
     {
         StartTo("MainMenu");

@@ -1,3 +1,4 @@
+using System;
 using FenbeTec;
 using UnityEngine;
 using UnityEngine.UI;
@@ -6,16 +7,23 @@ public static partial class Scenes
 {
     static void PriledexAdsTest()
     {
-        if (Object.FindObjectOfType<AdsManager>() == null) TempAdsManagerObject();
+        if (UnityEngine.Object.FindObjectOfType<AdsManager>() == null) AdsManagerObject();
+        Menu.MainCamera();
         var canvas = Build.Obj("Canvas");
         var row = Build.Prefab("ShowAdDebugPanel", go =>
         {
             Build.Add<RectTransform>(go);
             Build.Label("Title", Build.Img("Header", go).gameObject);
             Build.Add<Led>(Build.Img("Led", Build.Obj("AvailablePanel", go)).gameObject);
-            Build.Add<RowButton>(Build.Btn("ShowButton", go).gameObject);
-            Build.Add<RowButton>(Build.Btn("HideButton", go).gameObject, new { hide = true });
+            Build.Btn("ShowButton", go);
+            Build.Btn("HideButton", go);
             Build.Add<ShowAdDebugPanel>(go);
+            Build.Add<Menu.PrefabListeners>(go, new { add = (Action<GameObject>)(copy =>
+            {
+                var panel = copy.GetComponent<ShowAdDebugPanel>();
+                copy.transform.Find("ShowButton").GetComponent<Button>().onClick.AddListener(panel.OnShowButtonClick);
+                copy.transform.Find("HideButton").GetComponent<Button>().onClick.AddListener(panel.OnHideButtonClick);
+            }) });
         });
         var test = Build.Add<AdsManagerTest>(canvas, new
         {
@@ -57,30 +65,5 @@ public static partial class Scenes
             Build.Add<Led>(Build.Img("Led", Build.Obj(n, body)).gameObject);
         Build.Label("Seconds", body.transform.Find("DelayPanel").gameObject);
         return panel;
-    }
-
-    // A row button of the prefab calls its own copy's ShowAdDebugPanel, as the prefab's saved listener would.
-    class RowButton : MonoBehaviour
-    {
-        public bool hide;
-
-        void Awake()
-        {
-            var panel = GetComponentInParent<ShowAdDebugPanel>();
-            var button = GetComponent<Button>();
-            if (hide) button.onClick.AddListener(panel.OnHideButtonClick);
-            else button.onClick.AddListener(panel.OnShowButtonClick);
-        }
-    }
-
-    static GameObject TempAdsManagerObject()
-    {
-        var go = Build.Obj("AdsManager"); Build.Add<AdsManager>(go);
-        var fyber = Build.Obj("Fyber", go);
-        Build.Add<FyberAdsPlatform>(fyber, new { platformName = "Fyber", id = 1 });
-        Build.Add<FyberVideoSupport>(fyber, new { supportForAndroid = true, supportForIOS = true, delayForRequestRetry = 5f });
-        Build.Add<FyberInterstitialSupport>(fyber, new { supportForAndroid = true, supportForIOS = true, delayForRequestRetry = 5f });
-        Build.Add<FyberBannerSupport>(fyber, new { supportForAndroid = true, supportForIOS = true, delayForRequestRetry = 5f });
-        return go;
     }
 }

@@ -25,6 +25,7 @@ namespace UnityEngine
         private byte[] m_Bytes = new byte[0];
         private Texture2D m_Texture;
         private readonly Task m_Send;
+        private readonly int m_Frame = Time.frameCount;
 
         public WWW(string url) : this(url, null)
         {
@@ -35,11 +36,12 @@ namespace UnityEngine
             m_Send = Task.Run(() => Send(url, form));
         }
 
-        // Frames run faster than real time, so a poll waits for the local request (up to 10 s)
-        // rather than let the caller's frame-time timeout run out first.
+        // Never done in the frame it started, as in Unity; after that, since frames run faster
+        // than real time, a poll waits for the local request (up to 10 s) rather than let the
+        // caller's frame-time timeout run out first.
         public bool isDone
         {
-            get { m_Send.Wait(10000); return m_IsDone; }
+            get { return Time.frameCount > m_Frame && m_Send.Wait(10000) && m_IsDone; }
         }
 
         public string error { get; private set; }
