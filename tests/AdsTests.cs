@@ -310,10 +310,10 @@ public class AdsTests : TestBase
 
         Host.Click("RewardedVideoRow/ShowAdDebugPanel(Clone)/ShowButton");
         Engine.Run(0.5f);
-        Assert.Contains("Canvas/Response: \"Response : ", Host.Screen());
-        Assert.EndsWith(" Ad Completed.", Host.Find("Canvas/Response").GetComponent<UnityEngine.UI.Text>().text);
+        var response = Host.Find("Canvas/Response").GetComponent<UnityEngine.UI.Text>();
+        Assert.Matches(@"^Response : \d+\.\d\d Ad Completed\.$", response.text);
         Host.Click("Canvas/Video/Header/ButtonPanel/ShowButton");
-        Assert.EndsWith(" Ad Failed: No video ad available", Host.Find("Canvas/Response").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.EndsWith(" Ad Failed: No video ad available", response.text);
 
         Host.Click("BannerRow/ShowAdDebugPanel(Clone)/ShowButton");
         Assert.NotNull(Host.Find("Main Camera/NativeBanner(Clone)"));
