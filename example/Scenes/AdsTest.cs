@@ -1,4 +1,3 @@
-using System;
 using FenbeTec;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,21 +7,16 @@ public static partial class Scenes
     static void PriledexAdsTest()
     {
         if (UnityEngine.Object.FindObjectOfType<AdsManager>() == null) AdsManagerObject();
+        Menu.MainCamera();
         var canvas = Build.Obj("Canvas");
         var row = Build.Prefab("ShowAdDebugPanel", go =>
         {
             Build.Add<RectTransform>(go);
             Build.Label("Title", Build.Img("Header", go).gameObject);
             Build.Add<Led>(Build.Img("Led", Build.Obj("AvailablePanel", go)).gameObject);
-            Build.Btn("ShowButton", go);
-            Build.Btn("HideButton", go);
-            Build.Add<ShowAdDebugPanel>(go);
-            Build.Add<Menu.PrefabListeners>(go, new { add = (Action<GameObject>)(copy =>
-            {
-                var panel = copy.GetComponent<ShowAdDebugPanel>();
-                copy.transform.Find("ShowButton").GetComponent<Button>().onClick.AddListener(panel.OnShowButtonClick);
-                copy.transform.Find("HideButton").GetComponent<Button>().onClick.AddListener(panel.OnHideButtonClick);
-            }) });
+            var panel = Build.Add<ShowAdDebugPanel>(go);
+            Build.Btn("ShowButton", go, panel.OnShowButtonClick);
+            Build.Btn("HideButton", go, panel.OnHideButtonClick);
         });
         var test = Build.Add<AdsManagerTest>(canvas, new
         {
