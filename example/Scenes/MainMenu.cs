@@ -251,13 +251,9 @@ public static partial class Scenes
         var interstitial = Build.Prefab("NativeInterstitial", go =>
         {
             go.AddComponent<RectTransform>();
-            Build.Add<NativeInterstitial>(go, new { image = Build.Img("Image", go), interstitialButton = Build.Btn("Ad", go), closeButton = Build.Btn("Close", go) });
-            Build.Add<Menu.PrefabListeners>(go, new { add = (Action<GameObject>)(copy =>
-            {
-                var ad = copy.GetComponent<NativeInterstitial>();
-                ad.closeButton.onClick.AddListener(ad.OnCloseClicked);
-                ad.interstitialButton.onClick.AddListener(ad.OnInterstitialClicked);
-            }) });
+            var ad = Build.Add<NativeInterstitial>(go, new { image = Build.Img("Image", go), interstitialButton = Build.Btn("Ad", go), closeButton = Build.Btn("Close", go) });
+            ad.closeButton.onClick.AddListener(ad.OnCloseClicked);
+            ad.interstitialButton.onClick.AddListener(ad.OnInterstitialClicked);
         });
         Build.Add<PriledexNativeBannerSupport>(priledex, new { bannerPrefab = banner.GetComponent<NativeBanner>(), supportForAndroid = true, supportForIOS = true });
         Build.Add<PriledexNativeInterstitialSupport>(priledex, new { interstitialPrefab = interstitial.GetComponent<NativeInterstitial>(), supportForAndroid = true, supportForIOS = true });
@@ -267,17 +263,6 @@ public static partial class Scenes
     // The menu scenes' helpers, kept apart from the other scene files' names.
     static class Menu
     {
-        // A prefab's own button listeners, added to each copy as the prefab's scene file would hold them (the prefab runs no scripts).
-        public class PrefabListeners : MonoBehaviour
-        {
-            public object add;
-
-            void Awake()
-            {
-                ((Action<GameObject>)add)(gameObject);
-            }
-        }
-
         public static void MainCamera()
         {
             Build.Obj("Main Camera", (Transform)null, typeof(Camera)).tag = "MainCamera";
@@ -298,13 +283,12 @@ public static partial class Scenes
             {
                 go.AddComponent<RectTransform>();
                 go.AddComponent<Image>();
-                go.AddComponent<Button>();
-                Build.Add<CharacterPortrait>(go, new
+                var button = go.AddComponent<Button>();
+                button.onClick.AddListener(Build.Add<CharacterPortrait>(go, new
                 {
                     portraitAnimator = go.AddComponent<Animator>(), lockAnimator = Build.Add<Animator>(Build.Img("Lock", go).gameObject),
                     imagePortrait = Build.Img("Picture", go), categoryText = Build.Label("Category", go)
-                });
-                Build.Add<PrefabListeners>(go, new { add = (Action<GameObject>)(copy => copy.GetComponent<Button>().onClick.AddListener(copy.GetComponent<CharacterPortrait>().SelectCharacter)) });
+                }).SelectCharacter);
             });
         }
 

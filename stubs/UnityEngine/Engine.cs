@@ -77,8 +77,9 @@ namespace UnityEngine
         /// <summary>Destroys every object, kept ones too, and starts the clocks and input again.</summary>
         public static void Reset()
         {
-            foreach (var go in all.Where(g => g.transform.parent == null && !g.destroyed).ToList())
-                DestroyNow(go);
+            // Again while OnDisable makes new objects (a singleton looked up while saving).
+            for (List<GameObject> roots; (roots = all.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0;)
+                foreach (var go in roots) DestroyNow(go);
             all.Clear(); doomed.Clear(); invokes.Clear(); guiLabels.Clear();
             pendingScene = null; activeScene = -1; quitRequested = false;
             Time.Reset();

@@ -24,6 +24,8 @@ namespace UnityEngine
         private volatile bool m_IsDone;
         private byte[] m_Bytes = new byte[0];
         private Texture2D m_Texture;
+        private readonly Task m_Send;
+        private readonly int m_Frame = Time.frameCount;
 
         public WWW(string url) : this(url, null)
         {
@@ -31,12 +33,15 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form)
         {
-            Task.Run(() => Send(url, form));
+            m_Send = Task.Run(() => Send(url, form));
         }
 
+        // Never done in the frame it started, as in Unity; after that, since frames run faster
+        // than real time, a poll waits for the local request (up to 10 s) rather than let the
+        // caller's frame-time timeout run out first.
         public bool isDone
         {
-            get { return m_IsDone; }
+            get { return Time.frameCount > m_Frame && m_Send.Wait(10000) && m_IsDone; }
         }
 
         public string error { get; private set; }
@@ -59,7 +64,7 @@ namespace UnityEngine
 
         public override bool keepWaiting
         {
-            get { return !m_IsDone; }
+            get { return !isDone; }
         }
 
         private int ReadInt(int offset)
