@@ -15,8 +15,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => names[layer] ?? "";
-        public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(i => i >= 0).Aggregate(0, (m, i) => m | 1 << i);
     }
 
     public class Collider : Behaviour
@@ -56,12 +54,6 @@ namespace UnityEngine
         internal override float Radius => radius;
         internal override float HalfLength => Math.Max(0, height / 2 - radius);
         internal override int Axis => direction;
-    }
-
-    public class BoxCollider : Collider
-    {
-        public Vector3 size = Vector3.one;
-        internal override float Radius => Math.Max(size.x, Math.Max(size.y, size.z)) / 2;
     }
 
     public class Rigidbody : Component
@@ -189,9 +181,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 5;
-        public bool orthographic = true;
         public DepthTextureMode depthTextureMode;
-        public Color backgroundColor;
         public float aspect => (float)Screen.width / Screen.height;
         public static Camera main => Object.FindObjectsOfType(typeof(Camera)).Cast<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
 
@@ -199,11 +189,6 @@ namespace UnityEngine
         {
             Vector3 c = transform.position;
             return new Vector3(c.x + (p.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect, c.y + (p.y / Screen.height - 0.5f) * 2 * orthographicSize, c.z + p.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            return new Vector3(((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f) * Screen.width, ((p.y - c.y) / (2 * orthographicSize) + 0.5f) * Screen.height, p.z - c.z);
         }
     }
 
@@ -213,7 +198,6 @@ namespace UnityEngine
         public Vector3 size = Vector3.one;
         public Material material;
         public Material sharedMaterial { get => material; set => material = value; }
-        public int sortingOrder;
         public Bounds bounds => new Bounds(transform.position, Vector3.Scale(transform.lossyScale, size));
     }
 
@@ -244,7 +228,6 @@ namespace UnityEngine
     {
         public string text = "";
         public int fontSize;
-        public float characterSize = 1;
         public Color color = Color.white;
         public Font font;
         public TextAnchor anchor;
@@ -256,8 +239,6 @@ namespace UnityEngine
     public class Material : Object
     {
         public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { color = source.color; }
     }
 
     public class Font : Object
@@ -284,8 +265,6 @@ namespace UnityEngine
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
             new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name };
     }
-
-    public class ScriptableObject : Object { }
 
     public class Gradient
     {
@@ -333,7 +312,6 @@ namespace UnityEngine
     {
         public Keyframe[] keys;
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0) return 0;
@@ -348,15 +326,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-    public class MultilineAttribute : Attribute { public MultilineAttribute(int lines = 3) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type type) { m_Type0 = type; } }
     public class ExecuteInEditMode : Attribute { }
-    public class DisallowMultipleComponent : Attribute { }
     public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
     public class SelectionBaseAttribute : Attribute { }
-    public class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 }

@@ -339,8 +339,6 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
     public sealed class WaitUntil : YieldInstruction
     {
         internal readonly Func<bool> predicate;

@@ -11,10 +11,8 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime => deltaTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime => realtimeSinceStartup;
         public static float realtimeSinceStartup { get; private set; }
         public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static int frameCount { get; private set; }
 
         internal static void Advance(float step)
@@ -46,7 +44,6 @@ namespace UnityEngine
         }
         public static void Log(object message) => Write(message, LogType.Log);
         public static void Log(object message, Object context) => Write(message, LogType.Log);
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Log);
         public static void LogWarning(object message) => Write(message, LogType.Warning);
         public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
         public static void LogError(object message) => Write(message, LogType.Error);
@@ -67,8 +64,6 @@ namespace UnityEngine
         public static string identifier { get; set; } = "";
         public static int targetFrameRate { get; set; } = -1;
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
 
         public static SystemLanguage systemLanguage =>
             (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("es") ? SystemLanguage.Spanish : SystemLanguage.English;
@@ -106,14 +101,12 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && down;
         public static bool GetMouseButtonDown(int button) => button == 0 && down && !wasDown;
         public static bool GetMouseButtonUp(int button) => button == 0 && !down && wasDown;
-        public static int touchCount => 0;
     }
 
     public static class Screen
     {
         public static int width => 1920;
         public static int height => 1080;
-        public static float dpi => 96;
     }
 
     public class TextAsset : Object
@@ -145,12 +138,10 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
         public int fontSize;
         public TextAnchor alignment;
-        public bool wordWrap;
     }
 
     public static class GUI
     {
-        public static Color color = Color.white;
         public static void Label(Rect position, string text) => Label(position, text, null);
         public static void Label(Rect position, string text, GUIStyle style)
         {
