@@ -201,6 +201,8 @@ public static partial class Scenes
         var distanceLabel = Build.Label("DistanceLabel", finishMenu);
         var finishDistance = Build.Label("Distance", finishMenu);
         var retry = Caption(Btn("Retry", finishMenu, menu.ResetLevel));
+        foreach (var panel in new[] { pauseMenu, continueMenu, shop, finishMenu })
+            panel.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
         var exit = Caption(Btn("Home", finishMenu, menu.BackHome));
 
         Build.Set(menu, new
