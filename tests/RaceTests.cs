@@ -159,4 +159,150 @@ public class RaceTests : TestBase
         Assert.Equal(5, Game.currentGameSpeed);
         AssertNoErrors();
     }
+
+    // Job 5: runners that touch the player follow it; at the bullring the followers turn into heads
+    // that fly to the runner count, every 50 give a box, and the biome changes after.
+    [Fact]
+    public void FollowersAreDeliveredAtTheBullringAndTheBiomeChanges()
+    {
+        Race();
+        var followers = Player.GetComponent<FollowersPositions>();
+        RunUntil(() => followers.aliveFollowers.Count > 0, 15);
+        GameLogic.instance.followersCounted = 49;
+        Game.distance = 440;
+        RunUntil(() => Shown("RunnerCount") && GameLogic.instance.hasBox, 8);
+        Engine.Run(2);
+
+        Assert.Equal(0, GameLogic.instance.followersCounted);
+        Assert.Empty(followers.aliveFollowers);
+        Assert.Equal("00001", Get<UnityEngine.UI.Text>(InGameMenuScreen.instance, "runnerCountText").text);
+        Assert.NotEqual("City(Clone)", Game.currentBiome.name);
+        AssertNoErrors();
+    }
+
+    // Job 6: continue paying kulumutxu (1, then 2 for the second death, when the video is no longer
+    // offered), then Finish shows the coins and distance, keeps the record; Home and Retry leave.
+    [Theory]
+    [InlineData("Home", "MainMenu")]
+    [InlineData("Retry", "Game")]
+    public void ContinueWithKulumutxuThenFinishKeepsTheRecordAndLeaves(string button, string scene)
+    {
+        Race();
+        Die();
+        Host.Click("ContinueMenu/Kulumutxu");
+        Engine.Run(1);
+        Assert.False(Shown("ContinueMenu"));
+        Assert.True(Game.inGame);
+        Assert.Equal(9, PlayerDataLogic.instance.playerData.kulumutxu);
+        AssertNoErrors();
+
+        Die();
+        Assert.Contains("Canvas/ContinueMenu/Kulumutxu/Label: \"Use 2 kulumutxu\"", Host.Screen());
+        Assert.False(Shown("ContinueMenu/Video"));
+        int coins = Resources.Coins;
+        Host.Click("ContinueMenu/Finish2");
+        RunUntil(() => Shown("FinishMenu"), 5);
+
+        var screen = Host.Screen();
+        Assert.Contains("Canvas/FinishMenu/Distance: \"" + (int)Game.distance + "m\"", screen);
+        Assert.Contains("Canvas/FinishMenu/Coins: \"" + coins + "\"", screen);
+        Assert.Equal((int)Game.distance, PlayerDataLogic.instance.playerData.recordPlayer);
+        Host.Click("FinishMenu/" + button);
+        RunUntil(() => Scene == scene && Time.timeScale == 1, 3);
+        Engine.Run(1);
+        Assert.InRange(Game != null ? Game.distance : 1, 1, 15);
+    }
+
+    // Job 6: pause stops the race until Resume.
+    [Fact]
+    public void PauseStopsTheRaceUntilResume()
+    {
+        Race();
+        Host.Click("Pause");
+        float distance = Game.distance;
+        Engine.Run(1);
+        Assert.Equal(distance, Game.distance);
+        Assert.True(Shown("PauseMenu/Resume"));
+
+        Host.Click("PauseMenu/Resume");
+        Engine.Run(1);
+        Assert.False(Shown("PauseMenu"));
+        Assert.True(Game.distance > distance + 5);
+        AssertNoErrors();
+    }
+
+    // Job 6: the continue cost; too few kulumutxu open the shop, a video continues the first death.
+    [Theory]
+    [InlineData("Kulumutxu", 1, true, 0)]
+    [InlineData("Kulumutxu", 0, false, 0)]
+    [InlineData("Video", 0, true, 0)]
+    public void ContinuePaysKulumutxuOrWatchesAVideo(string button, int kulumutxu, bool resumes, int left)
+    {
+        Race();
+        Resources.Kulumutxu = kulumutxu;
+        Die();
+        Host.Click("ContinueMenu/" + button);
+        Engine.Run(2);
+
+        Assert.Equal(resumes, Game.inGame);
+        Assert.Equal(!resumes, Shown("ShopPanel"));
+        Assert.Equal(left, Resources.Kulumutxu);
+        AssertNoErrors();
+    }
+
+    // Job 7: the first race stops until a swipe, then at the first box until a jump; then the
+    // power-up panel shows and tutorialDone is saved.
+    [Fact]
+    public void TheTutorialWaitsForASwipeAndAJump()
+    {
+        Race(tutorialDone: false);
+        Engine.Run(1);
+        Assert.Equal(0, Time.timeScale);
+        Assert.True(Shown("Tutorial/Swipe"));
+        Assert.False(Shown("PowerUpPanel"));
+
+        Host.Swipe("down");
+        RunUntil(() => Shown("Tutorial/Touch"), 15);
+        Assert.Equal(0, Time.timeScale);
+        Host.Click("Jump");
+        Engine.Run(0.5f);
+
+        Assert.Equal(1, Time.timeScale);
+        Assert.True(Shown("PowerUpPanel"));
+        Assert.False(Shown("Tutorial"));
+        Assert.True(PlayerDataLogic.instance.playerData.tutorialDone);
+        AssertNoErrors();
+    }
+
+    // Job 8: the current missions progress from the race; completed ones pay at the finish and
+    // are drawn anew.
+    [Fact]
+    public void MissionsProgressInTheRaceAndPayAtTheFinish()
+    {
+        StartTo("MainMenu");
+        var meters = Missions.meterMissionList.First(m => m.type == MissionType.Meters);
+        var coins = Missions.resourceMissionList.First(m => m.type == MissionType.PickCoinsOneRace);
+        var power = Missions.actionMissionList.First(m => m.type == MissionType.UsePowerUp);
+        (Missions.currentMeterMission, meters.goal, meters.progress) = (meters, 1000, 950);
+        (Missions.currentResourceMission, coins.goal, coins.progress) = (coins, 100, 7);
+        (Missions.currentActionMission, power.goal, power.progress) = (power, 1, 0);
+        PlayerDataLogic.instance.playerData.tutorialDone = true;
+        Host.Click("Play");
+        RunUntil(() => Scene == "Game", 5);
+        Host.Click("PowerUpPanel/Magnet");
+        RunUntil(() => Resources.Coins > 100, 10);
+        Assert.Equal(1, coins.progress);
+        Die();
+        Assert.Equal(1000, meters.progress);
+        Assert.Equal(1, power.progress);
+
+        int purse = Resources.Coins;
+        Host.Click("ContinueMenu/Finish");
+        RunUntil(() => Shown("FinishMenu"), 5);
+        Assert.Equal(purse + 200 + 100, Resources.Coins);
+        Assert.Same(coins, Missions.currentResourceMission);
+        Assert.Equal(0, Missions.currentMeterMission.progress + Missions.currentActionMission.progress);
+        Assert.Equal(purse + 300, PlayerDataLogic.instance.playerData.coins);
+        AssertNoErrors();
+    }
 }
