@@ -305,4 +305,119 @@ public class RaceTests : TestBase
         Assert.Equal(purse + 300, PlayerDataLogic.instance.playerData.coins);
         AssertNoErrors();
     }
+
+    // PlayerMovement: a hit pushes back a column and gives immuneTime (1 s) of immunity; a shield
+    // absorbs one hit with no immunity after; a sprint makes the runner invincible. Columns step
+    // forward again after timeToUpdatePosition (10 s), up to maxPosition.
+    [Theory]
+    [InlineData("", 0.5f, 2, 2)]
+    [InlineData("", 1.2f, 2, 1)]
+    [InlineData("Shield", 0.1f, 3, 2)]
+    [InlineData("Sprint", 1.2f, 3, 3)]
+    public void HitsPushBackUnlessImmuneShieldedOrSprinting(string powerUp, float gap, int afterFirst, int afterSecond)
+    {
+        Race();
+        if (powerUp != "") Host.Click("PowerUpPanel/" + powerUp);
+        Engine.Run(1.2f);
+        Call(Movement, "ObstacleCollision");
+        Assert.Equal(afterFirst, Get<int>(Movement, "currentPosition"));
+        Engine.Run(gap);
+        Call(Movement, "ObstacleCollision");
+        Assert.Equal(afterSecond, Get<int>(Movement, "currentPosition"));
+        Assert.False(Movement.shieldUp);
+    }
+
+    [Fact]
+    public void TheRunnerStepsForwardAColumnEachIntervalUpToTheMaximum()
+    {
+        Race();
+        foreach (var s in Object.FindObjectsOfType(typeof(Spawner))) Set(s, "spawnEnable", false);
+        Engine.Run(1.2f);
+        Call(Movement, "ObstacleCollision");
+        Engine.Run(9.5f);
+        Assert.Equal(2, Get<int>(Movement, "currentPosition"));
+        Engine.Run(1);
+        Assert.Equal(3, Get<int>(Movement, "currentPosition"));
+        Engine.Run(10.5f);
+        Assert.Equal(3, Get<int>(Movement, "currentPosition"));
+    }
+
+    // GameController: the bullring comes 60 m before its point (500), the next point is
+    // 500 + 500 + 250 * count after it.
+    [Fact]
+    public void BullringsComeBeforeTheirGrowingPoints()
+    {
+        Race();
+        Game.distance = 435;
+        Engine.Frame();
+        Assert.Equal(0, Active("Bullring"));
+        Game.distance = 440;
+        Engine.Frame();
+        Assert.Equal(1, Active("Bullring"));
+        Assert.Equal(1250f, Get<float>(Game, "nextBullringPoint"));
+        Game.distance = 1190;
+        Engine.Frame();
+        Assert.Equal(2250f, Get<float>(Game, "nextBullringPoint"));
+    }
+
+    // Spawner: one item per call after the shared cooldown (0.4 s), in the order obstacle, runner,
+    // coin, then a power-up once the distance passes its threshold.
+    [Fact]
+    public void TheSpawnerBringsOneItemAtATimeInItsOrder()
+    {
+        Race();
+        var spawners = Object.FindObjectsOfType(typeof(Spawner)).Cast<Spawner>().ToArray();
+        foreach (var s in spawners.Skip(1)) Set(s, "spawnEnable", false);
+        foreach (var f in new[] { "lastSpawnTime", "lastObstacleSpawnTime", "lastRunnerSpawnTime", "lastCoinSpawnTime" })
+            Set(spawners[0], f, 0f);
+        Set(typeof(Spawner), "lastPowerUpSpawnDistance", 0f);
+        var powerUps = new[] { "Shield(", "Sprint(", "Magnet(", "Whistle(", "Kulumutxu(" };
+        int Count(string name) => name == "PowerUp" ? powerUps.Sum(Active) : Active(name);
+        var counts = new[] { "CityBox", "Runner(Clone)", "Coin(Clone)", "PowerUp" }.ToDictionary(n => n, Count);
+
+        foreach (var item in counts.Keys.ToArray())
+        {
+            Engine.Frame();
+            foreach (var other in counts.Keys) Assert.Equal(counts[other] + (other == item ? 1 : 0), Count(other));
+            counts[item]++;
+            Engine.Run(0.3f);
+            Assert.Equal(counts.Values.Sum(), counts.Keys.Sum(Count));
+            Engine.Run(0.1f);
+        }
+    }
+
+    // Missions: progress clamps at the goal and at 0; the single-race and streak kinds reset, but a
+    // completed mission keeps its progress.
+    [Theory]
+    [InlineData(MissionType.Meters, 100, "run 150", 100)]
+    [InlineData(MissionType.Meters, 100, "run 150, start", 100)]
+    [InlineData(MissionType.MetersOneRace, 500, "run 40, start", 0)]
+    [InlineData(MissionType.MetersWithoutJumpOneRace, 500, "run 40, jump, run 25", 25)]
+    [InlineData(MissionType.MetersWithoutChangingRailOneRace, 500, "run 40, lane", 0)]
+    [InlineData(MissionType.MetersWithoutPickCoins, 500, "run 40, coin", 0)]
+    [InlineData(MissionType.AvoidBoxes, 10, "avoid, hit, hit", 0)]
+    [InlineData(MissionType.JumpBoxesOneRace, 3, "leap, leap, start", 0)]
+    public void MissionProgressClampsAndResets(MissionType type, int goal, string steps, float progress)
+    {
+        StartTo("MainMenu");
+        var mission = Missions.meterMissionList.Concat(Missions.resourceMissionList).Concat(Missions.actionMissionList).First(m => m.type == type);
+        mission.goal = goal;
+        mission.progress = 0;
+        foreach (var step in steps.Split(", "))
+        {
+            var words = step.Split(' ');
+            switch (words[0])
+            {
+                case "run": Call(Missions, "OnDistanceRan", float.Parse(words[1])); break;
+                case "start": Call(Missions, "OnStartedGame"); break;
+                case "jump": Call(Missions, "OnPlayerJumped"); break;
+                case "lane": Call(Missions, "OnChangedLane"); break;
+                case "coin": Call(Missions, "OnCoinTriggered"); break;
+                case "avoid": Call(Missions, "OnBoxAvoided"); break;
+                case "hit": Call(Missions, "OnBoxCollided"); break;
+                case "leap": Call(Missions, "OnBoxJumped"); break;
+            }
+        }
+        Assert.Equal(progress, mission.progress);
+    }
 }
