@@ -47,7 +47,7 @@ public class RaceTests : TestBase
     public void TheRaceRunsWithTheSelectedSkinAndSpawnsFromTheBiome()
     {
         Race();
-        var hill = Host.Find("Backgrounds/Hills").transform.GetChild(0);
+        var hill = Host.Find("Backgrounds/Hills").transform.Cast<Transform>().First();
         float hillX = hill.position.x;
         Engine.Run(5);
 
