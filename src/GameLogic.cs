@@ -38,7 +38,7 @@ public class GameLogic : MonoBehaviour
     /// </summary>
     public float timeToReduceUnlockTimeBox = 0;
 
-    public float lastTimeChecked = 0f;
+    public long lastTimeChecked = 0;
 
     public int recordPlayer = 0;
 
@@ -202,9 +202,9 @@ public class GameLogic : MonoBehaviour
 
     public Reward ReclaimSuperheroBox()
     {
-        Reward rewardObtained = BoxRewardLogic.instance.PickReward();
-        // Keeps the picked reward's other fields but replaces its id with a superhero unlock, or
-        // null when nothing is locked.
+        Reward rewardObtained = new Reward();
+        rewardObtained.rewardType = RewardType.superhero;
+        // The id is the superhero unlocked, or null when nothing is locked.
         rewardObtained.id = UnlockRandomRunner(Category.superhero);
 
         hasBox = false;
@@ -214,7 +214,8 @@ public class GameLogic : MonoBehaviour
 
     public Reward ReclaimCelebrityBox()
     {
-        Reward rewardObtained = BoxRewardLogic.instance.PickReward();
+        Reward rewardObtained = new Reward();
+        rewardObtained.rewardType = RewardType.celebrity;
         rewardObtained.id = UnlockRandomRunner(Category.celebrities);
 
         hasBox = false;

@@ -71,7 +71,7 @@ public class PlayerDataLogic : MonoBehaviour {
         public bool hasBox;
         public float timerBox;
         public float timerDailyReward;
-        public float lastTimeChecked;
+        public long lastTimeChecked;
         public int recordPlayer;
         public int superheroBoxes;
         public int celebritiesBoxes;

@@ -71,8 +71,8 @@ public class PlayerJump : MonoBehaviour
                     OnBoxAvoid();
                     boxAvoid = true;
                 }
+                boxDetected = true;
             }
-            boxDetected = true;
         }
         else
         {

@@ -298,7 +298,8 @@ public class PlayerMovement : MonoBehaviour
     void OnSprintEnabled()
     {
         currentPosition = maxPosition;
-        UpdatePosition();
+        targetPosition = currentPosition * screenSegment + initialPosition;
+        OnUpdatePosition(currentPosition);
         // Invincibility blocks obstacle hits until OnSprintDisable.
         invincible = true;
     }

@@ -282,11 +282,11 @@ public class ShopPanel : MonoBehaviour
             break;
             case ResourcesType.CelebritiesBoxes:
                 descriptionImage.sprite = imageIcons[5];
-                descriptionText.text = LocalizationText.GetText("SuperheroBoxDescription");
+                descriptionText.text = LocalizationText.GetText("CelebrityDescription");
             break;
             case ResourcesType.SuperheroBoxes:
                 descriptionImage.sprite = imageIcons[6];
-                descriptionText.text = LocalizationText.GetText("CelebrityDescription");
+                descriptionText.text = LocalizationText.GetText("SuperheroBoxDescription");
             break;
         }
     }

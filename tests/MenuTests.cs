@@ -49,8 +49,8 @@ public class MenuTests : TestBase
         Save(d => { d.hasBox = true; d.timerBox = 3600 - 300; d.timerDailyReward = 7200; d.lastTimeChecked = PriledexUtils.CalculateEpochMillis(DateTime.UtcNow) - 3600000; });
         StartTo("MainMenu");
 
-        // lastTimeChecked is a float of epoch milliseconds, so the time away is only exact to about two minutes.
-        Assert.InRange(Seconds(Text("DailyPrize/Timer")), 3600 - 140, 3600 + 140);
+        // The hour away comes off to the second; the start itself plays about two more.
+        Assert.InRange(Seconds(Text("DailyPrize/Timer")), 3600 - 4, 3600 - 1);
         Assert.False(Shown("DailyPrize/Flash"));
         Assert.Equal("Claim", Text("Box/Timer"));
         Assert.True(Shown("Box/Flash"));
@@ -258,6 +258,10 @@ public class MenuTests : TestBase
         Host.Click("Menu/Shop");
         Host.Click("BoxesTab");
         Assert.True(Shown("SuperheroBoxPack3") && Shown("CelebrityBoxPack3"));
+        Host.Click("SuperheroBoxPack2");
+        Assert.Equal(("A box with a superhero runner.", "SuperheroBox"), (Text("Description/Text"), Host.Find("Description/Icon").GetComponent<Image>().sprite.name));
+        Host.Click("CelebrityBoxPack2");
+        Assert.Equal(("A box with a celebrity runner.", "CelebrityBox"), (Text("Description/Text"), Host.Find("Description/Icon").GetComponent<Image>().sprite.name));
 
         Host.Click("SuperheroBoxPack2/Buy");
         Assert.Equal(3, Saved().superheroBoxes);
@@ -265,9 +269,20 @@ public class MenuTests : TestBase
         {
             Assert.True(Shown("RewardPanel/OpenBox"));
             Host.Click("OpenBox");
-            Assert.Equal(i, LibraryRunners.instance.runnerList.Count(r => r.category == Category.superhero && r.unlocked));
+            var unlocked = LibraryRunners.instance.runnerList.Where(r => r.category == Category.superhero && r.unlocked).ToList();
+            Assert.Equal(i, unlocked.Count);
+            // The skin of the runner just unlocked, and no amount.
+            Assert.Contains(unlocked, r => r.nameId == Host.Find("RewardPanel/Skin").GetComponent<SkeletonGraphic>().skeletonDataAsset.name);
+            Assert.False(Shown("RewardPanel/Amount") || Host.Find("RewardPanel/Icon").GetComponent<Image>().enabled);
             Engine.Run(4.6f);
         }
+        // The box's reward list is untouched: the daily prize still pays its 50 coins.
+        GameLogic.instance.timerDailyReward = 0;
+        Host.Click("DailyPrize");
+        UnityEngine.Random.InitState(1);
+        Host.Click("OpenBox");
+        Assert.Equal(("Coin", "x50"), (Host.Find("RewardPanel/Icon").GetComponent<Image>().sprite.name, Text("RewardPanel/Amount/Quantity")));
+        Engine.Run(4.6f);
         Assert.False(Shown("RewardPanel"));
         Assert.Equal(3, LibraryRunners.instance.runnerList.Count(r => r.unlocked && r.category != Category.superhero));
         Assert.True(Shown("SuperheroBoxPack1") && !Shown("SuperheroBoxPack2") && !Shown("SuperheroBoxPack3"));

@@ -251,11 +251,13 @@ public class RaceTests : TestBase
     }
 
     // Job 7: the first race stops until a swipe, then at the first box until a jump; then the
-    // power-up panel shows and tutorialDone is saved.
+    // power-up panel shows and tutorialDone is saved. The box jumped counts once for a Jumper mission.
     [Fact]
     public void TheTutorialWaitsForASwipeAndAJump()
     {
         Race(tutorialDone: false);
+        var jumper = Missions.actionMissionList.First(m => m.type == MissionType.JumpBoxes);
+        (Missions.currentActionMission, jumper.goal, jumper.progress) = (jumper, 10, 0);
         Engine.Run(1);
         Assert.Equal(0, Time.timeScale);
         Assert.True(Shown("Tutorial/Swipe"));
@@ -271,6 +273,8 @@ public class RaceTests : TestBase
         Assert.True(Shown("PowerUpPanel"));
         Assert.False(Shown("Tutorial"));
         Assert.True(PlayerDataLogic.instance.playerData.tutorialDone);
+        Engine.Run(2);
+        Assert.Equal(1, jumper.progress);
         AssertNoErrors();
     }
 
@@ -325,6 +329,23 @@ public class RaceTests : TestBase
         Call(Movement, "ObstacleCollision");
         Assert.Equal(afterSecond, Get<int>(Movement, "currentPosition"));
         Assert.False(Movement.shieldUp);
+    }
+
+    [Fact]
+    public void ASprintFromABackColumnPutsTheRunnerAtTheFrontAndTheBullsFollow()
+    {
+        Race();
+        Engine.Run(1.2f);
+        float front = Player.transform.position.x, bulls = Host.Find("Bulls").transform.position.x;
+        Call(Movement, "ObstacleCollision");
+        Engine.Run(1.5f);
+        Assert.True(Player.transform.position.x < front - 1);
+        Host.Click("PowerUpPanel/Sprint");
+        Engine.Run(3);
+        Assert.Equal(3, Get<int>(Movement, "currentPosition"));
+        Assert.Equal(front, Player.transform.position.x, 0.05f);
+        Assert.Equal(bulls, Host.Find("Bulls").transform.position.x, 0.05f);
+        Assert.Contains("PlayerPosition: 3", Host.Find("DebugText").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]
