@@ -14,6 +14,8 @@ public static class Program
         string line;
         while (!Engine.quitRequested && (line = Console.ReadLine()) != null)
             Host.Execute(line);
+        // Quitting closes the game as Unity does: every object, kept ones too, is disabled and destroyed.
+        Engine.Reset();
         server.Stop();
     }
 }
