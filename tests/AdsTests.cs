@@ -345,16 +345,18 @@ public class AdsTests : TestBase
         AssertNoErrors();
     }
 
+    static void ClickBuyButtons()
+    {
+        foreach (var product in new[] { "Consumable", "NonConsumable", "Subscription" }) Host.Click("Purchases/Buy" + product);
+    }
+
     [Fact]
     public void PurchasesInitialiseButFailUnpaidAndRestoreIsUnsupported()
     {
-        var purchaser = Build.Obj("Purchaser", (Transform)null, typeof(Purchaser)).GetComponent<Purchaser>();
-        Engine.Frame();
+        StartTo("MainMenu");
 
-        purchaser.BuyConsumable();
-        purchaser.BuyNonConsumable();
-        purchaser.BuySubscription();
-        purchaser.RestorePurchases();
+        ClickBuyButtons();
+        Host.Click("Purchases/RestorePurchases");
 
         foreach (var id in new[] { "consumable", "nonconsumable", "subscription" })
             Assert.Contains("OnPurchaseFailed: FAIL. Product: '" + id + "', PurchaseFailureReason: PaymentDeclined", log);
@@ -365,16 +367,11 @@ public class AdsTests : TestBase
     [Fact]
     public void APaidStoreProcessesEachKnownProductAndCompletesUnknownOnes()
     {
-        var purchaser = Build.Obj("Purchaser", (Transform)null, typeof(Purchaser)).GetComponent<Purchaser>();
-        Engine.Frame();
+        StartTo("MainMenu");
         UnityPurchasing.paid = true;
-        try
-        {
-            purchaser.BuyConsumable();
-            purchaser.BuyNonConsumable();
-            purchaser.BuySubscription();
-        }
+        try { ClickBuyButtons(); }
         finally { UnityPurchasing.paid = false; }
+        var purchaser = Purchaser.instance;
         var coins = purchaser.ProcessPurchase(new PurchaseEventArgs(new Product { definition = new ProductDefinition { id = "coins_pack1" } }));
         var unknown = purchaser.ProcessPurchase(new PurchaseEventArgs(new Product { definition = new ProductDefinition { id = "Consumable" } }));
 
@@ -393,14 +390,13 @@ public class AdsTests : TestBase
     [InlineData(13, 12, 100f)]
     public void GameCenterAchievementsSubmitPercentages(int steps, int total, float percent)
     {
-        var achievements = Build.Obj("Achievements", (Transform)null, typeof(NativeGameCenterAchievements)).GetComponent<PlatformAchievements>();
-
-        achievements.UpdateAchievementProgress("runner" + steps, steps, total);
-        achievements.UnlockAchievement("unlocked");
-        achievements.ShowAchievements();
+        StartTo("MainMenu");
+        Host.Find("Achievements").GetComponent<PlatformAchievements>().UpdateAchievementProgress("runner" + steps, steps, total);
+        Host.Click("Achievements/Unlock");
+        Host.Click("Achievements/Show");
 
         Assert.Equal(percent, GameCenterManager.Achievements["runner" + steps]);
-        Assert.Equal(100f, GameCenterManager.Achievements["unlocked"]);
+        Assert.Contains("GameCenter: first_race 100%", log);
         Assert.Contains("GameCenter: runner" + steps + " " + percent + "%", log);
     }
 

@@ -69,18 +69,19 @@ public class EffectsTests : TestBase
         AssertNoErrors();
     }
 
-    /// <summary>Each character's shift: its quad's x less where the Text put it (half the font size per column).</summary>
+    /// <summary>The menu's record label, spaced by 10 in the scene: each character's shift is its quad's x
+    /// less where the Text put it (half the font size per column).</summary>
     [Theory]
     [InlineData(TextAnchor.UpperLeft, "0 2 4 | 0 2")]
     [InlineData(TextAnchor.MiddleCenter, "-2 0 2 | -1 1")]
     [InlineData(TextAnchor.LowerRight, "-4 -2 0 | -2 0")]
     public void LetterSpacingSpreadsEachLineFromItsAnchor(TextAnchor alignment, string shifts)
     {
-        var text = Build.Obj("Label", (Transform)null, typeof(Text)).GetComponent<Text>();
-        text.fontSize = 20;
+        StartTo("MainMenu");
+        var text = Host.Find("Menu/Record").GetComponent<Text>();
         text.alignment = alignment;
+        text.fontSize = 20;
         text.text = "abc\nde";
-        text.gameObject.AddComponent<LetterSpacing>().spacing = 10;
 
         var x = Enumerable.Range(0, 6).Select(i => text.vertices[i * 6].position.x).ToArray();
         Assert.Equal(shifts, string.Join(" ", x[0], x[1] - 10, x[2] - 20) + " | " + string.Join(" ", x[4], x[5] - 10));

@@ -1,4 +1,4 @@
-// The main menu (its kept managers, ads, panels and buttons), the Shop and the Character scenes.
+// The main menu (its kept managers, ads, purchaser, panels and buttons), the Shop and the Character scenes.
 using System;
 using System.Collections.Generic;
 using FenbeTec;
@@ -61,6 +61,7 @@ public static partial class Scenes
         });
         Build.Add<GameLogic>(managers, new { timeToUnlockBox = 30f, timeToUnlockDailyReward = 24f, timeToReduceUnlockDailyReward = 3600f, timeToReduceUnlockTimeBox = 15f });
         AdsManagerObject().transform.SetParent(managers.transform, false);
+        var purchaser = Build.Add<CompleteProject.Purchaser>(Build.Obj("Purchaser"));
 
         var canvas = Build.Obj("Canvas");
         var screen = Build.Add<MainMenuScreen>(canvas);
@@ -93,6 +94,14 @@ public static partial class Scenes
         Build.Btn("AdsTest", scenes.gameObject, scenes.LoadAdsManagerTest);
         Build.Btn("IdentityTest", scenes.gameObject, scenes.LoadPriledexIdentityTest);
         Build.Btn("FyberTest", scenes.gameObject, scenes.ShowFyberTest);
+        var purchases = Build.Obj("Purchases", menu);
+        Build.Btn("BuyConsumable", purchases, purchaser.BuyConsumable);
+        Build.Btn("BuyNonConsumable", purchases, purchaser.BuyNonConsumable);
+        Build.Btn("BuySubscription", purchases, purchaser.BuySubscription);
+        Build.Btn("RestorePurchases", purchases, purchaser.RestorePurchases);
+        var achievements = Build.Add<NativeGameCenterAchievements>(Build.Obj("Achievements", menu));
+        Build.Btn("Show", achievements.gameObject, achievements.ShowAchievements);
+        Build.Btn("Unlock", achievements.gameObject, () => achievements.UnlockAchievement("first_race"));
 
         var startUnlock = Build.Panel("StartUnlockBoxPanel", canvas);
         Build.Btn("StartUnlock", startUnlock, screen.StartUnlockBox);
@@ -207,6 +216,7 @@ public static partial class Scenes
             rewardQuant = Build.Label("Quantity", Build.Obj("Amount", reward)), rewardAnimator = rewardBox, musicButtonCross = musicCross, sfxButtonCross = sfxCross,
             googlePlay = Build.Blank("GooglePlay"), gameCenter = Build.Blank("GameCenter")
         });
+        Build.Add<LetterSpacing>(screen.record.gameObject, new { m_spacing = 10f });
         Build.Set(texts, new
         {
             play = Menu.TmpLabel(play.gameObject, "Label"), shop = Menu.Label(Build.Btn("Shop", menu, screen.ShowShopPanel)), gallery = Menu.Label(Build.Btn("Gallery", menu, screen.ShowGalleryPanel)),
