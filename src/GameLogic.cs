@@ -3,7 +3,8 @@
  * best distance and the interface language. Start sets up the singleton, ads and saved data, then
  * takes the real time passed since lastTimeChecked off the timers, and Update keeps them falling
  * each frame. Reclaim methods draw a reward from BoxRewardLogic and turn it into a runner unlock
- * or a currency gain, while rewarded ads shorten the timers through one-shot event handlers. Menu
+ * or a currency gain (superhero and celebrity boxes unlock a runner of their category instead),
+ * while rewarded ads shorten the timers through one-shot event handlers. Menu
  * and controller events mark resets and record a new best distance, and data is saved on disable
  * and after each change.
  */
