@@ -77,9 +77,13 @@ namespace UnityEngine
         /// <summary>Destroys every object, kept ones too, and starts the clocks and input again.</summary>
         public static void Reset()
         {
-            // Again while OnDisable makes new objects (a singleton looked up while saving).
+            // As Unity closes: OnDisable on every behaviour before any object goes; again while
+            // OnDisable makes new objects.
             for (List<GameObject> roots; (roots = all.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0;)
+            {
+                foreach (var b in roots.SelectMany(g => g.GetComponentsInChildren<Behaviour>(true)).ToList()) Sleep(b, true);
                 foreach (var go in roots) DestroyNow(go);
+            }
             all.Clear(); doomed.Clear(); invokes.Clear(); guiLabels.Clear();
             pendingScene = null; activeScene = -1; quitRequested = false;
             Time.Reset();
