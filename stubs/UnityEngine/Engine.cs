@@ -61,9 +61,7 @@ namespace UnityEngine
         public static void LoadSceneNow(int index)
         {
             pendingScene = null;
-            var unloaded = all.Where(g => g.transform.parent == null && !g.kept && !g.isPrefab && !g.destroyed).ToList();
-            foreach (var b in unloaded.SelectMany(g => g.GetComponentsInChildren<Behaviour>(true)).ToList()) Sleep(b, true);
-            foreach (var go in unloaded) DestroyNow(go);
+            Close(all.Where(g => g.transform.parent == null && !g.kept && !g.isPrefab && !g.destroyed).ToList());
             activeScene = index;
             int first = all.Count;
             suspended++;
@@ -74,16 +72,19 @@ namespace UnityEngine
                 ActivationChanged(go, true);
         }
 
+        /// <summary>Closes these roots as Unity does: OnDisable on every behaviour before any object goes.</summary>
+        static void Close(List<GameObject> roots)
+        {
+            foreach (var b in roots.SelectMany(g => g.GetComponentsInChildren<Behaviour>(true)).ToList()) Sleep(b, true);
+            foreach (var go in roots) DestroyNow(go);
+        }
+
         /// <summary>Destroys every object, kept ones too, and starts the clocks and input again.</summary>
         public static void Reset()
         {
-            // As Unity closes: OnDisable on every behaviour before any object goes; again while
-            // OnDisable makes new objects.
+            // Again while OnDisable makes new objects (a singleton looked up while saving).
             for (List<GameObject> roots; (roots = all.Where(g => g.transform.parent == null && !g.destroyed).ToList()).Count > 0;)
-            {
-                foreach (var b in roots.SelectMany(g => g.GetComponentsInChildren<Behaviour>(true)).ToList()) Sleep(b, true);
-                foreach (var go in roots) DestroyNow(go);
-            }
+                Close(roots);
             all.Clear(); doomed.Clear(); invokes.Clear(); guiLabels.Clear();
             pendingScene = null; activeScene = -1; quitRequested = false;
             Time.Reset();
