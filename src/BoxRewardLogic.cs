@@ -58,7 +58,7 @@ public class BoxRewardLogic : MonoBehaviour {
 
 		float rand = UnityEngine.Random.Range(0f, maxProb);
 		for(int i=0; i < rewardBag.Count; i++){
-			if(rand >= rewardBag[i].minRange && rand < rewardBag[i].maxRange){
+			if(rand >= rewardBag[i].minRange && rand <= rewardBag[i].maxRange){
 				return rewardBag[i].reward;
 			}
 		}

@@ -36,7 +36,7 @@ public class GalleryPanel : MonoBehaviour
 
     }
 
-    public void OnDestroy()
+    public void OnDisable()
     {
         ResourcesManager.OnCoinsChange -= SetGoldText;
         GuiManager.OnGalleryChange -= UpdateGallery;

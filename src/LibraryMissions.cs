@@ -43,6 +43,7 @@ public class LibraryMissions : MonoBehaviour
 			instance = this;
 		} else if (instance != this) {
 			Destroy (gameObject);    
+			return;
 		}
 		DontDestroyOnLoad (gameObject);
 

@@ -83,7 +83,7 @@ public class LoginManager : MonoBehaviour
     private void OnGameLoadFailed(string failMessage)
     {
         Debug.Log("Load game fail: " + failMessage);
-        Singleton<IdentityManager>.Instance.Load(typeof(PlayerDataLogic.PlayerData));
+        retryLoginPanel.SetActive(true);
     }
 
     private void OnEmptyGameLoaded()
@@ -98,6 +98,7 @@ public class LoginManager : MonoBehaviour
     public void HideRetryPanel()
     {
         retryLoginPanel.SetActive(false);
+        Singleton<IdentityManager>.Instance.Load(typeof(PlayerDataLogic.PlayerData));
     }
 
     private IEnumerator InitScene()

@@ -274,6 +274,7 @@ public class PlayerDataLogic : MonoBehaviour {
     {
         // The cast throws InvalidCastException if the loaded object is not a PlayerData.
         playerData = (PlayerData)loadFile;
+        IdentityManager.Instance.OnGameLoadSuccess -= OnGameLoadSucceeded;
         BuildGameDataFromPlayerData();
     }
 

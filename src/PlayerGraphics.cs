@@ -41,13 +41,9 @@ public class PlayerGraphics : MonoBehaviour
         skeletonAnimation = GetComponent<SkeletonAnimation>();
     }
 
-    void Start()
-    {
-        skeletonAnimation.AnimationState.Event += HandleEvent;
-    }
-
     void OnEnable()
     {
+        skeletonAnimation.AnimationState.Event += HandleEvent;
         PlayerJump.OnPlayerJump += OnPlayerJumped;
         PlayerJump.OnPlayerRun += OnPlayerRan;
         PlayerMovement.OnImmunePlayer += OnImmunedPlayer;

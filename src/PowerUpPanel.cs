@@ -1,10 +1,10 @@
 /*
  * Shows how many of four power-ups are stored, lets the player spend one, and closes itself after
- * five seconds or on the first use. Awake reads the counts from ResourcesManager once and greys
- * out each button whose stock is zero or less. Each use method checks stock, locks all buttons and
- * starts closing, then decrements the count, refreshes its label and saves through
- * PlayerDataLogic. Closing fires a Close trigger on every child Animator and deactivates the panel
- * once one reaches its Close state.
+ * five seconds or on the first use. Awake reads the counts from ResourcesManager once; each time
+ * the panel is shown, the buttons are unlocked and each one whose stock is zero or less is greyed.
+ * Each use method checks stock, locks all buttons and starts closing, then decrements the count,
+ * refreshes its label and saves through PlayerDataLogic. Closing fires a Close trigger on every
+ * child Animator and deactivates the panel once one reaches its Close state.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -31,14 +31,15 @@ public class PowerUpPanel : MonoBehaviour
         sprintText.text = "x" + resourcesManager.Sprint.ToString();
         magnetText.text = "x" + resourcesManager.Magnet.ToString();
         whistleText.text = "x" + resourcesManager.Whistle.ToString();
-
-        InitButtons();
     }
     /// <summary>
-    /// Starts the auto-close timer each time the panel becomes active.
+    /// Unlocks the buttons that UsePowerUp locked, greys out those whose stock is spent, and starts
+    /// the auto-close timer each time the panel becomes active.
     /// </summary>
     private void OnEnable()
     {
+        shieldButton.interactable = sprintButton.interactable = magnetButton.interactable = whistleButton.interactable = true;
+        InitButtons();
         StartCoroutine("Hide");
     }
 

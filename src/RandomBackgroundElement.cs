@@ -40,6 +40,9 @@ public class RandomBackgroundElement : MonoBehaviour {
 		speed = gameController.currentGameSpeed / speedOffset;
 	}
 	void Update() {
+		if(debugMode){
+			return;
+		}
 		if(!noFreeze){
 			speed = gameController.currentGameSpeed / speedOffset;
 		}
@@ -73,9 +76,9 @@ public class RandomBackgroundElement : MonoBehaviour {
 			if(elementMatrix[i].position.x <= Camera.main.transform.position.x - cameraSize*2f){
 				Vector3 position = elementMatrix[i].transform.position;
 				
-				lastSpawnX += objectSize + Random.Range(offsetMin.x, offsetMax.x);
+				lastSpawnX = elementMatrix[(i + repeatNumber - 1) % repeatNumber].position.x + objectSize + Random.Range(offsetMin.x, offsetMax.x);
 
-				elementMatrix[i].position = new Vector3(position.x + lastSpawnX, transform.position.y + Random.Range(offsetMin.y, offsetMax.y), position.z);
+				elementMatrix[i].position = new Vector3(lastSpawnX, transform.position.y + Random.Range(offsetMin.y, offsetMax.y), position.z);
 			}
 		}
 	}

@@ -75,7 +75,7 @@ public class RunnerKnocked : PoolObject
         if(other.tag == "Bull")
         {
             startPos = transform.position;
-            target = new Vector3(transform.localPosition.x - OFFSET, transform.localPosition.y, transform.localPosition.z);
+            target = new Vector3(transform.position.x - OFFSET, transform.position.y, transform.position.z);
             OnRunnerKnock(transform);
             StartCoroutine(WaitKnocked(other));
             GetComponent<ObstacleDetection>().enabled = false;

@@ -75,7 +75,7 @@ public class ShopPanel : MonoBehaviour
         GuiManager.OnBoxOpen += OnBoxOpened;
     }
 
-    public void OnDestroy()
+    public void OnDisable()
     {
         ResourcesManager.OnCoinsChange -= SetGoldText;
         GuiManager.OnBoxOpen -= OnBoxOpened;

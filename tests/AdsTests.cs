@@ -97,6 +97,12 @@ public class AdsTests : TestBase
         ads.Initialize();
         Assert.False(initialized);
         AssertNoErrors();
+
+        // The settings' decimals read the same where the decimal separator is a comma.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        try { Assert.Equal(2.5f, JsonUtility.FromJson<GameAdvertisementInfo>("{\"wait_time_videos_android\": \"2.5\"}").WaitTimeVideos); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

@@ -65,7 +65,8 @@ public class RaceTests : TestBase
     }
 
     // Job 2: a swipe on the left half and the lane scrollbar each move one lane; the jump button
-    // plays the jump whose events lift, hold, drop and land the runner, who then runs again.
+    // plays the jump whose events lift, hold, drop and land the runner, who then runs again, also
+    // after the skin has been disabled and enabled.
     [Fact]
     public void SwipeAndScrollbarChangeLaneAndTheJumpButtonJumps()
     {
@@ -77,9 +78,11 @@ public class RaceTests : TestBase
         Assert.Equal(PlayerMovement.Lane.MIDDLE, Get<int>(Movement, "currentLane"));
         Assert.InRange(Player.transform.position.z, -0.01f, 0.01f);
 
+        var skin = Player.GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
+        skin.gameObject.SetActive(false);
+        skin.gameObject.SetActive(true);
         Host.Click("Jump");
         var jump = Player.GetComponent<PlayerJump>();
-        var skin = Player.GetComponentInChildren<Spine.Unity.SkeletonAnimation>();
         Assert.True(jump.isJumping);
         Assert.Equal("jump", skin.state.GetCurrent(0).Animation.Name);
         Engine.Run(0.15f);
@@ -144,6 +147,12 @@ public class RaceTests : TestBase
         if (name == "Shield")
         {
             Assert.True(Movement.shieldUp);
+            // Shown again, the panel offers what is still in stock.
+            var panel = count.transform.parent.parent.gameObject;
+            RunUntil(() => !panel.activeSelf, 2);
+            GuiManager.instance.ShowPanel(panel);
+            Assert.False(Host.Find("PowerUpPanel/Shield").GetComponent<UnityEngine.UI.Button>().interactable);
+            Assert.True(Host.Find("PowerUpPanel/Sprint").GetComponent<UnityEngine.UI.Button>().interactable);
             return;
         }
         Engine.Run(1);
@@ -228,6 +237,27 @@ public class RaceTests : TestBase
         Engine.Run(1);
         Assert.False(Shown("PauseMenu"));
         Assert.True(Game.distance > distance + 5);
+        AssertNoErrors();
+    }
+
+    // The scenery recycles each element that leaves the screen one gap behind the element before
+    // it, so the row stays as long as it was; a debug scenery only shows its two rows and stands.
+    [Fact]
+    public void TheSceneryRecyclesItsElementsBehindTheLastOne()
+    {
+        Race();
+        Movement.invincible = true;
+        var scenery = Host.Find("Backgrounds/Scenery").transform;
+        Engine.Run(20);
+        var xs = scenery.Cast<Transform>().Select(t => t.position.x).OrderBy(x => x).ToList();
+        Assert.InRange(xs.Last() - xs.First(), 5, 6 * 7);
+
+        var debug = Build.Obj("DebugScenery", scenery.parent.gameObject);
+        debug.SetActive(false);
+        Build.Add<RandomBackgroundElement>(debug, new { debugMode = true, backgroundPrefab = new[] { scenery.Cast<Transform>().First() }, repeatNumber = 6 });
+        debug.SetActive(true);
+        Engine.Run(1);
+        Assert.Equal(2, debug.transform.childCount);
         AssertNoErrors();
     }
 

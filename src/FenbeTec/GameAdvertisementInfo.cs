@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace FenbeTec {
     [Serializable]
@@ -25,13 +26,13 @@ namespace FenbeTec {
     
         public float WaitTimeInterstitial {
             get {
-                return float.Parse(wait_time_interstitial_android);
+                return float.Parse(wait_time_interstitial_android, CultureInfo.InvariantCulture);
             }
         }
 
         public float WaitTimeVideos {
             get {
-                return float.Parse(wait_time_videos_android);
+                return float.Parse(wait_time_videos_android, CultureInfo.InvariantCulture);
             }
         }
     }

@@ -22,16 +22,15 @@ namespace FenbeTec
             // keeps a cached reply from being reused.
             WWW itemsData = new WWW(url + "?" + Random.value, www);
 
-            // The timeout counts frame time while the request runs, and the loop stops after about
-            // five seconds even if the request has not finished.
+            // The timeout counts unscaled frame time while the request runs, so it also runs out while
+            // the game is paused, and the loop stops after about five seconds even if the request has
+            // not finished.
             float timeOut = 0f;
             while (!itemsData.isDone)
             {
                 yield return null;
-                timeOut += Time.deltaTime;
+                timeOut += Time.unscaledDeltaTime;
 
-                // Time.deltaTime is scaled, so while the game is paused with timeScale at 0 the
-                // counter stays at 0 and the limit is never reached.
                 if (timeOut >= 5f) break;
             }
 
