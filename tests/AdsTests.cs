@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -99,10 +100,10 @@ public class AdsTests : TestBase
         AssertNoErrors();
 
         // The settings' decimals read the same where the decimal separator is a comma.
-        var culture = System.Globalization.CultureInfo.CurrentCulture;
-        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("es-ES");
         try { Assert.Equal(2.5f, JsonUtility.FromJson<GameAdvertisementInfo>("{\"wait_time_videos_android\": \"2.5\"}").WaitTimeVideos); }
-        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     [Fact]

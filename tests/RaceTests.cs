@@ -147,9 +147,9 @@ public class RaceTests : TestBase
         if (name == "Shield")
         {
             Assert.True(Movement.shieldUp);
-            // Shown again, the panel offers what is still in stock.
+            // The use closed the panel; shown again, it offers what is still in stock.
             var panel = count.transform.parent.parent.gameObject;
-            RunUntil(() => !panel.activeSelf, 2);
+            Assert.False(panel.activeSelf);
             GuiManager.instance.ShowPanel(panel);
             Assert.False(Host.Find("PowerUpPanel/Shield").GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.True(Host.Find("PowerUpPanel/Sprint").GetComponent<UnityEngine.UI.Button>().interactable);
@@ -246,7 +246,7 @@ public class RaceTests : TestBase
     public void TheSceneryRecyclesItsElementsBehindTheLastOne()
     {
         Race();
-        Movement.invincible = true;
+        Movement.invincible = true; // no box ends the race before the scenery has recycled
         var scenery = Host.Find("Backgrounds/Scenery").transform;
         Engine.Run(20);
         var xs = scenery.Cast<Transform>().Select(t => t.position.x).OrderBy(x => x).ToList();
