@@ -12,13 +12,13 @@ public class IdentityModeSelector : MonoBehaviour
 
     public void OnAuthenticatedClick()
     {
-        Singleton<IdentityManager>.Instance.InitializeAsAuthenticated();
+        IdentityManager.Instance.InitializeAsAuthenticated();
         LoadNextScene();
     }
 
     public void OnGuestClick()
     {
-        Singleton<IdentityManager>.Instance.InitializeAsGuest();
+        IdentityManager.Instance.InitializeAsGuest();
         LoadNextScene();
     }
     

@@ -199,8 +199,8 @@ public class InGameMenuScreen : MonoBehaviour {
 	}
 	public void ContinueWatchVideo(){
 		if(gameController.deadTimes <= 1){
-			Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete += OnContinue;
-			Singleton<FenbeTec.AdsManager>.Instance.ShowRewardedVideoAd();
+			FenbeTec.AdsManager.Instance.OnAdShowComplete += OnContinue;
+			FenbeTec.AdsManager.Instance.ShowRewardedVideoAd();
 		}	
 	}
 	void OnContinue(){
@@ -211,7 +211,7 @@ public class InGameMenuScreen : MonoBehaviour {
 
 		StartCoroutine(WaitForContinue());
 		
-		Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete -= OnContinue;
+		FenbeTec.AdsManager.Instance.OnAdShowComplete -= OnContinue;
 
 		SaveGame();
 	}

@@ -33,18 +33,18 @@ public class LoginManager : MonoBehaviour
 
     public void OnAuthenticatedClick()
     {
-        Singleton<IdentityManager>.Instance.InitializeAsAuthenticated();
-        Singleton<IdentityManager>.Instance.OnLogInSuccess += OnLogInSuccessfull;
-        Singleton<IdentityManager>.Instance.OnLogInFail += OnLogInFailed;
-        Singleton<IdentityManager>.Instance.LogIn();
+        IdentityManager.Instance.InitializeAsAuthenticated();
+        IdentityManager.Instance.OnLogInSuccess += OnLogInSuccessfull;
+        IdentityManager.Instance.OnLogInFail += OnLogInFailed;
+        IdentityManager.Instance.LogIn();
     }
 
     public void OnGuestClick()
     {
-        Singleton<IdentityManager>.Instance.InitializeAsGuest();
-        Singleton<IdentityManager>.Instance.OnLogInSuccess += OnLogInSuccessfull;
-        Singleton<IdentityManager>.Instance.OnLogInFail += OnLogInFailed;
-        Singleton<IdentityManager>.Instance.LogIn();
+        IdentityManager.Instance.InitializeAsGuest();
+        IdentityManager.Instance.OnLogInSuccess += OnLogInSuccessfull;
+        IdentityManager.Instance.OnLogInFail += OnLogInFailed;
+        IdentityManager.Instance.LogIn();
     }
 
     void LoadNextScene()
@@ -55,28 +55,28 @@ public class LoginManager : MonoBehaviour
     private void OnLogInFailed(string message)
     {
         Debug.Log(message);
-        Singleton<IdentityManager>.Instance.OnLogInFail -= OnLogInFailed;
-        Singleton<IdentityManager>.Instance.OnLogInSuccess -= OnLogInSuccessfull;
+        IdentityManager.Instance.OnLogInFail -= OnLogInFailed;
+        IdentityManager.Instance.OnLogInSuccess -= OnLogInSuccessfull;
         OnGuestClick();
     }
 
     private void OnLogInSuccessfull()
     {
-        Singleton<IdentityManager>.Instance.OnLogInFail -= OnLogInFailed;
-        Singleton<IdentityManager>.Instance.OnLogInSuccess -= OnLogInSuccessfull;
-        Singleton<IdentityManager>.Instance.OnGameLoadSuccess += OnGameLoadSucceeded;
-        Singleton<IdentityManager>.Instance.OnGameLoadFail += OnGameLoadFailed;
-        Singleton<IdentityManager>.Instance.OnEmptyGameLoad += OnEmptyGameLoaded;
-        Singleton<IdentityManager>.Instance.Load(typeof(PlayerDataLogic.PlayerData));
+        IdentityManager.Instance.OnLogInFail -= OnLogInFailed;
+        IdentityManager.Instance.OnLogInSuccess -= OnLogInSuccessfull;
+        IdentityManager.Instance.OnGameLoadSuccess += OnGameLoadSucceeded;
+        IdentityManager.Instance.OnGameLoadFail += OnGameLoadFailed;
+        IdentityManager.Instance.OnEmptyGameLoad += OnEmptyGameLoaded;
+        IdentityManager.Instance.Load(typeof(PlayerDataLogic.PlayerData));
     }
 
     private void OnGameLoadSucceeded(object savedGame)
     {
         Debug.Log("Load game success");
         PlayerDataLogic.instance.playerData = (PlayerDataLogic.PlayerData)savedGame;
-        Singleton<IdentityManager>.Instance.OnGameLoadSuccess -= OnGameLoadSucceeded;
-        Singleton<IdentityManager>.Instance.OnGameLoadFail -= OnGameLoadFailed;
-        Singleton<IdentityManager>.Instance.OnEmptyGameLoad -= OnEmptyGameLoaded;
+        IdentityManager.Instance.OnGameLoadSuccess -= OnGameLoadSucceeded;
+        IdentityManager.Instance.OnGameLoadFail -= OnGameLoadFailed;
+        IdentityManager.Instance.OnEmptyGameLoad -= OnEmptyGameLoaded;
         StartCoroutine("WaitToLoadScene");
     }
 
@@ -89,16 +89,16 @@ public class LoginManager : MonoBehaviour
     private void OnEmptyGameLoaded()
     {
         Debug.Log("Load game empty");
-        Singleton<IdentityManager>.Instance.OnGameLoadSuccess -= OnGameLoadSucceeded;
-        Singleton<IdentityManager>.Instance.OnGameLoadFail -= OnGameLoadFailed;
-        Singleton<IdentityManager>.Instance.OnEmptyGameLoad -= OnEmptyGameLoaded;
+        IdentityManager.Instance.OnGameLoadSuccess -= OnGameLoadSucceeded;
+        IdentityManager.Instance.OnGameLoadFail -= OnGameLoadFailed;
+        IdentityManager.Instance.OnEmptyGameLoad -= OnEmptyGameLoaded;
         StartCoroutine("WaitToLoadScene");
     }
 
     public void HideRetryPanel()
     {
         retryLoginPanel.SetActive(false);
-        Singleton<IdentityManager>.Instance.Load(typeof(PlayerDataLogic.PlayerData));
+        IdentityManager.Instance.Load(typeof(PlayerDataLogic.PlayerData));
     }
 
     private IEnumerator InitScene()

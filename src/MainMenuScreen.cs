@@ -70,7 +70,7 @@ public class MainMenuScreen : MonoBehaviour
         {
             GuiManager.instance.UpdateBoxStatus(flashBox, box, boxTimer);
             GuiManager.instance.UpdateDailyPrizeStatus(flashDailyReward, dailyPrize, dailyPrizeTimer);
-            SetSwitchButton(Singleton<IdentityManager>.Instance.IsGuest);
+            SetSwitchButton(IdentityManager.Instance.IsGuest);
         }
         
     }

@@ -293,14 +293,14 @@ public class ShopPanel : MonoBehaviour
 
     public void PurchaseCoinsPackVideo()
     {
-        Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete += PurcharseCoinsWithVideo;
-        Singleton<FenbeTec.AdsManager>.Instance.ShowRewardedVideoAd();
+        FenbeTec.AdsManager.Instance.OnAdShowComplete += PurcharseCoinsWithVideo;
+        FenbeTec.AdsManager.Instance.ShowRewardedVideoAd();
     }
 
     private void PurcharseCoinsWithVideo()
     {
         PurchaseCoins(100);
-        Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete -= PurcharseCoinsWithVideo;
+        FenbeTec.AdsManager.Instance.OnAdShowComplete -= PurcharseCoinsWithVideo;
     }
 
     public void PurchaseCoinsPack1()
@@ -388,14 +388,14 @@ public class ShopPanel : MonoBehaviour
 
     public void PurchaseKuluPackVideo()
     {
-        Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete += PurcharseKulumutxuWithVideo;
-        Singleton<FenbeTec.AdsManager>.Instance.ShowRewardedVideoAd();
+        FenbeTec.AdsManager.Instance.OnAdShowComplete += PurcharseKulumutxuWithVideo;
+        FenbeTec.AdsManager.Instance.ShowRewardedVideoAd();
     }
 
     private void PurcharseKulumutxuWithVideo()
     {
         VirtualPurchase(0, 1, ResourcesType.Kulu);
-        Singleton<FenbeTec.AdsManager>.Instance.OnAdShowComplete -= PurcharseKulumutxuWithVideo;
+        FenbeTec.AdsManager.Instance.OnAdShowComplete -= PurcharseKulumutxuWithVideo;
     }
 
     public void PurchaseKuluPack1()
