@@ -1,29 +1,31 @@
 /*
  * Base for one-of-a-kind components. Instance finds the scene's T, or makes a kept GameObject
- * holding one when the scene has none. It lies outside FenbeTec, since scripts without that using
- * name it as Singleton<FenbeTec.AdsManager>.
+ * holding one when the scene has none.
  */
 using UnityEngine;
 
-public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+namespace FenbeTec
 {
-    static T instance;
-
-    public static T Instance
+    public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
-        get
+        static T instance;
+
+        public static T Instance
         {
-            if (instance == null)
+            get
             {
-                instance = FindObjectOfType<T>();
                 if (instance == null)
                 {
-                    GameObject holder = new GameObject(typeof(T).Name);
-                    instance = holder.AddComponent<T>();
-                    DontDestroyOnLoad(holder);
+                    instance = FindObjectOfType<T>();
+                    if (instance == null)
+                    {
+                        GameObject holder = new GameObject(typeof(T).Name);
+                        instance = holder.AddComponent<T>();
+                        DontDestroyOnLoad(holder);
+                    }
                 }
+                return instance;
             }
-            return instance;
         }
     }
 }
