@@ -73,7 +73,7 @@ namespace UnityEngine.UI
 
             // The gap added per character grows with font size, for example spacing 10 at font
             // size 20 gives 2 units per step.
-            float half_space = (float)m_spacing * text.fontSize / 100f;
+            float half_space = m_spacing * text.fontSize / 100f;
 
             float sizex = 0f;
 
