@@ -160,7 +160,7 @@ public class PlayerMovement : MonoBehaviour
         // orthographicSize is half the view height; times the aspect ratio and 2 it gives the full
         // view width. Example: size 5 at 1920x1080 gives 17.78 units, or about 1.98 per column.
         screenSegment = (Camera.main.orthographicSize * Screen.width / Screen.height * 2) / SCREENDIVISIONS;
-        currentLane = 1;
+        currentLane = Lane.MIDDLE;
         // Backdates the timer so the first UpdatePosition in Start passes: at Time.time 0 with an
         // interval of 10, lastTimeHit is -11, and -11 + 10 < 0.
         lastTimeHit = Time.time - timeToUpdatePosition - 1;
