@@ -240,8 +240,7 @@ public class InGameMenuScreen : MonoBehaviour {
 	void ShowCoins(){
 		string currentCoins = "<#FFB4005F>";
 			
-		int runnerCountAux = coinCount;
-		int padding = 6 - runnerCountAux.ToString().Length;
+		int padding = 6 - coinCount.ToString().Length;
 
 		//rellenamos con 0's apagados
 		for(int i = 0; i < padding; i++){
