@@ -2,7 +2,7 @@
  * Runs the character gallery screen. Each time it is enabled, it removes the old portraits,
  * creates one portrait for each runner, shows the selected runner's skin and the coin count, and
  * subscribes to coin and gallery changes. Gallery changes refresh the existing portraits and the
- * skin without rebuilding them. Subscriptions are removed only on destroy.
+ * skin without rebuilding them. Subscriptions are removed on disable.
  */
 using System.Collections.Generic;
 using UnityEngine;
