@@ -13,7 +13,7 @@ public class NativeGameCenterAchievements : FenbeTec.PlatformAchievements {
 	{
 		// For 3 of 12 steps this gives (100/12)*3 = 25. A totalSteps of 0 gives infinity, which is
 		// clamped to 100, or NaN when currentSteps is also 0.
-		float progress = (100.0f / (float)totalSteps) * currentSteps;
+		float progress = (100.0f / totalSteps) * currentSteps;
 
 		if(progress > 100.0f)
 		{
