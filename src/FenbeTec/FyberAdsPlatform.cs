@@ -8,7 +8,7 @@ namespace FenbeTec {
             string appId = splitCodes[0];
             string appKey = splitCodes[1];
 
-            Settings initializedSettings = Fyber
+            Fyber
                 .With(appId)
                 .WithSecurityToken(appKey)
                 .Start();
