@@ -7,7 +7,7 @@ using UnityEngine;
 
 public class BullGraphics : MonoBehaviour
 {
-    private const int loopTrack = 2;
+    private const int knockTrack = 2;
 
     [Header("Graphics")]
     [SerializeField]
@@ -33,7 +33,7 @@ public class BullGraphics : MonoBehaviour
         if(other.tag == "Player" || other.tag == "Follower")
         {
             GuiManager.instance.PlaySfxTrack(knockSound);
-            skeletonAnimation.AnimationState.SetAnimation(loopTrack, knockName , false);
+            skeletonAnimation.AnimationState.SetAnimation(knockTrack, knockName , false);
         }    
     }
 }
